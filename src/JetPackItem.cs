@@ -61,7 +61,7 @@ public class JetPackItem : ItemBase
 		if(jetPackParticle != null)
 		{
 			// Particle colour follows the light mode active when the item is created.
-			if(LightManager.currentLightType == LightType.LIGHT)
+			if(LightManager.currentLightType == LightManager.LightTypes.LIGHT)
 			{
 				jetPackParticle.startColor = Color.white;
 			}

@@ -48,6 +48,7 @@ public class LightManager : SalvableMonoBehaviour {
 	
     protected override void Awake()
     {
+		base.Awake();
 		_changeLightTimes = 0;
 		
 		//Change boss pointlights eventHander

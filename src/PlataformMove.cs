@@ -285,7 +285,7 @@ public class PlataformMove : MonoBehaviourExtends {
 	}
 	
 	public void modifyPlataforAcceleration(float acceleration) {
-		_modifyAcceleration += modifyAcceleration;
+		_modifyAcceleration += acceleration;
 	}
 	
 	public void modifyPlataformJumpHeight(float jumpHeight) {
@@ -350,6 +350,7 @@ public class PlataformMove : MonoBehaviourExtends {
 			canJump = true;
 			_moveDirection.y = startJumpHeight;
 			jumpStartPosition = new Vector3 (transform.position.x, transform.position.y, transform.position.z);
+			MessageDispatcher.Broadcast<PlayerMessage>(new PlayerMessage("onJump", transform.position, moveDirection, fallYPostion), DispatcherMode.DONT_REQUIRE_LISTENER);
 
 		} else if(e.State == TouchScript.Gestures.Gesture.GestureState.Ended) {
 			jumpPressed = false;

@@ -52,9 +52,7 @@ public class PlataformaHold : MonoBehaviourExtends {
 				if(Physics.Raycast(new Vector3(transform.position.x, posY-0.02f, transform.position.z), Vector3.right,0.1f, plataformLayers)) {
 					if(!Physics.Raycast(new Vector3(transform.position.x, posY , transform.position.z), Vector3.right,0.1f, plataformLayers) ||
 					   !Physics.Raycast(new Vector3(transform.position.x, posY +0.1f, transform.position.z), Vector3.right,0.1f, plataformLayers)) {
-						// Compares the recorded fall start height, not the distance fallen,
-						// against maxFallHeight.
-						if(plataform.fallYPostion  > plataform.maxFallHeight) {
+						if(plataform.fallYPostion - transform.position.y > plataform.maxFallHeight) {
 							startHold(HoldType.LONG);
 						} else {
 							startHold(HoldType.NORMAL);

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Interface element anchored to a point of the screen through GUIUtil.
+/// </summary>
+public class tk2dGUIBase : MonoBehaviour
+{
+	public ScreenPosition screenPosition;
+	
+	/// <summary>
+	/// Null on elements without a sprite, such as text meshes.
+	/// </summary>
+	public tk2dSprite Sprite
+	{
+		get {return GetComponent<tk2dSprite>();}
+	}
+	
+	void Start()
+	{
+		updatePosition();
+	}
+	
+	/// <summary>
+	/// Call again after the screen or the element's size changes, or after it is shown.
+	/// </summary>
+	public void updatePosition()
+	{
+		transform.position = GUIUtil.getObjectPosition(gameObject, screenPosition);
+	}
+}
