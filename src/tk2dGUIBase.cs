@@ -15,7 +15,11 @@ public class tk2dGUIBase : MonoBehaviour
 		get {return GetComponent<tk2dSprite>();}
 	}
 	
-	void Start()
+	/// <summary>
+	/// Anchors on waking, so a script that places a fresh copy right after Instantiate (the
+	/// scrolling credits) keeps its own position.
+	/// </summary>
+	protected virtual void Awake()
 	{
 		updatePosition();
 	}

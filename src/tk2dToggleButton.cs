@@ -20,8 +20,9 @@ public class tk2dToggleButton : tk2dButton
 		get {return _state;}
 	}
 	
-	void Awake()
+	protected override void Awake()
 	{
+		base.Awake();
 		setState(initialState);
 	}
 	

@@ -56,8 +56,8 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
-		/// <summary>The world box of the collider.</summary>
-		public Bounds bounds { get { return ComputeBounds(); } }
+		/// <summary>The world box of the collider; empty on a prefab, which is in no scene.</summary>
+		public Bounds bounds { get { return gameObject.IsPrefab ? new Bounds(Vector3.zero, Vector3.zero) : ComputeBounds(); } }
 
 		internal virtual Bounds ComputeBounds() { return new Bounds(transform.position, Vector3.zero); }
 
