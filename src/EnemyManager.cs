@@ -53,7 +53,7 @@ public class EnemyManager : MonoBehaviourExtends {
 			{
 				// Points left behind past the left screen edge stop; points before the right edge
 				// plus startRightPoints start.
-				if(enemyPoint.transform.position.x < target.transform.position.x - viewSize.x / 2 && enemyPoint.isRuning) 
+				if(enemyPoint.transform.position.x < target.transform.position.x - viewSize.x / 2) 
 				{
 					enemyPoint.StopPoint();
 				} 

@@ -94,6 +94,7 @@ namespace UnityEngine
 			{
 				foreach (Component c in g.components.ToArray())
 				{
+					if (c is Collider) Physics.EndContacts((Collider)c);
 					MonoBehaviour b = c as MonoBehaviour;
 					if (b == null || !b.awoken) continue;
 					if (b.enabled) Call(b, "OnDisable", null, false);

@@ -54,7 +54,15 @@ namespace UnityEngine
 		bool m_Enabled = true;
 		public bool isTrigger;
 
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (!value) Physics.EndContacts(this);
+				m_Enabled = value;
+			}
+		}
 
 		/// <summary>The world box of the collider; empty on a prefab, which is in no scene.</summary>
 		public Bounds bounds { get { return gameObject.IsPrefab ? new Bounds(Vector3.zero, Vector3.zero) : ComputeBounds(); } }
@@ -424,6 +432,12 @@ namespace UnityEngine
 					other.gameObject.SendMessage("OnTriggerEnter", trigger, SendMessageOptions.DontRequireReceiver);
 				}
 			}
+		}
+
+		/// <summary>A collider switched off, or on an object deactivated, loses its trigger contacts: back on, it enters afresh.</summary>
+		internal static void EndContacts(Collider c)
+		{
+			triggerPairs.RemoveWhere(p => ReferenceEquals(p.a, c) || ReferenceEquals(p.b, c));
 		}
 
 		internal static void EngineReset()
