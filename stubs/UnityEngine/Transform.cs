@@ -36,7 +36,12 @@ namespace UnityEngine
 			if (value != null)
 			{
 				value.children.Add(this);
-				if (value.gameObject.isPrefab) gameObject.isPrefab = true;
+				// Put under a prefab it becomes part of it, out of the scene.
+				if (value.gameObject.IsPrefab)
+				{
+					gameObject.isPrefab = true;
+					foreach (GameObject g in gameObject.Hierarchy()) Engine.sceneObjects.Remove(g);
+				}
 			}
 		}
 
