@@ -84,6 +84,7 @@ namespace UnityEngine
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
+			Cloner.InitSerialized(c);
 			Engine.ComponentAdded(c);
 			return c;
 		}

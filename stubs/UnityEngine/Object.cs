@@ -119,6 +119,18 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// <summary>A script's serialized arrays, lists and plain classes are never null, as the engine gives them.</summary>
+		internal static void InitSerialized(Component c)
+		{
+			foreach (FieldInfo f in Fields(c.GetType()))
+			{
+				Type t = f.FieldType;
+				if (IsEngineType(f.DeclaringType) || f.GetValue(c) != null || typeof(Object).IsAssignableFrom(t) || t == typeof(string)) continue;
+				if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+				else if (typeof(IList).IsAssignableFrom(t) && t.IsGenericType || t.IsClass && t.IsDefined(typeof(SerializableAttribute), false)) f.SetValue(c, Activator.CreateInstance(t, true));
+			}
+		}
+
 		static bool IsEngineType(Type t) { return t.Assembly == typeof(Object).Assembly; }
 
 		static IEnumerable<FieldInfo> Fields(Type type)
