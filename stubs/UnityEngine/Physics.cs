@@ -396,20 +396,29 @@ namespace UnityEngine
 			}
 
 			List<Collider> colliders = LiveColliders();
+			int n = colliders.Count;
+			Rigidbody[] bodies = new Rigidbody[n];
+			bool[] moving = new bool[n];
+			Bounds[] boxes = new Bounds[n];
+			for (int i = 0; i < n; i++)
+			{
+				bodies[i] = AttachedBody(colliders[i]);
+				moving[i] = bodies[i] != null || HasController(colliders[i]);
+				boxes[i] = colliders[i].bounds;
+			}
 			HashSet<Pair> current = new HashSet<Pair>();
 			List<Pair> entered = new List<Pair>();
-			for (int i = 0; i < colliders.Count; i++)
+			for (int i = 0; i < n; i++)
 			{
 				Collider a = colliders[i];
-				for (int j = i + 1; j < colliders.Count; j++)
+				for (int j = i + 1; j < n; j++)
 				{
 					Collider b = colliders[j];
 					if (!a.isTrigger && !b.isTrigger) continue;
 					if (ReferenceEquals(a.gameObject, b.gameObject)) continue;
-					Rigidbody bodyA = AttachedBody(a), bodyB = AttachedBody(b);
-					if (bodyA != null && ReferenceEquals(bodyA, bodyB)) continue;
-					if (bodyA == null && bodyB == null && !HasController(a) && !HasController(b)) continue;
-					if (!Overlaps(a.bounds, b.bounds)) continue;
+					if (bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])) continue;
+					if (!moving[i] && !moving[j]) continue;
+					if (!Overlaps(boxes[i], boxes[j])) continue;
 					Pair p = new Pair(a, b);
 					current.Add(p);
 					if (!triggerPairs.Contains(p)) entered.Add(p);
