@@ -25,6 +25,7 @@ public class Bullet : MonoBehaviourExtends {
 	{
 		_isEnabled = true;
 		_pause = false;
+		colliderEncosta = 0;
 		MessageDispatcher.AddListener<PauseMessage>("onPauseChanged", onPause);
 	}
 	
