@@ -68,10 +68,8 @@ namespace UnityHost
 		public static void SetPlatform(RuntimePlatform platform) { Application.platformValue = platform; }
 		public static bool QuitRequested { get { return Application.quitRequested; } }
 		public static List<string> Log { get { return Debug.messages; } }
-		public static bool EchoLog { get { return Debug.echo; } set { Debug.echo = value; } }
 		/// <summary>How many one-shots the source has started so far.</summary>
 		public static int OneShots(AudioSource source) { return source.oneShotCount; }
-		public static int SceneObjectCount { get { return Engine.sceneObjects.Count; } }
 
 		/// <summary>Clears the scene, registrations, prefs, time and settings between runs.</summary>
 		public static void Reset()

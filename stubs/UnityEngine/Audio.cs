@@ -26,10 +26,8 @@ namespace UnityEngine
 		[NonSerialized] float m_Time;
 		[NonSerialized] AudioClip m_PlayingClip;
 
-		/// <summary>One-shots started so far, the last one and its volume scale (read by the host).</summary>
+		/// <summary>One-shots started so far (read by the host).</summary>
 		[NonSerialized] internal int oneShotCount;
-		[NonSerialized] internal AudioClip lastOneShot;
-		[NonSerialized] internal float lastOneShotVolume;
 
 		bool CanPlay { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
 
@@ -76,8 +74,6 @@ namespace UnityEngine
 		{
 			if (!CanPlay || !clip) return;
 			oneShotCount++;
-			lastOneShot = clip;
-			lastOneShotVolume = volumeScale;
 		}
 
 		internal override void EngineEnable()

@@ -15,9 +15,7 @@ namespace UnityEngine
 		public int layer;
 
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, false) { }
-
-		internal GameObject(string name, bool clone)
+		public GameObject(string name)
 		{
 			this.name = name;
 			_transform = new Transform();
@@ -34,7 +32,6 @@ namespace UnityEngine
 		public Transform transform { get { return _transform; } }
 		public GameObject gameObject { get { return this; } }
 		public string tag { get { return _tag; } set { _tag = value; } }
-		public bool CompareTag(string t) { return _tag == t; }
 
 		public bool activeSelf { get { return activeSelfField; } }
 		public bool activeInHierarchy
@@ -170,11 +167,6 @@ namespace UnityEngine
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			return Engine.sceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.sceneObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 		}
 	}
 }

@@ -8,20 +8,18 @@ namespace UnityEngine
 	public struct Touch
 	{
 		int m_FingerId;
-		Vector2 m_Position, m_DeltaPosition;
+		Vector2 m_Position;
 		TouchPhase m_Phase;
 
-		internal Touch(int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase)
+		internal Touch(int fingerId, Vector2 position, TouchPhase phase)
 		{
 			m_FingerId = fingerId;
 			m_Position = position;
-			m_DeltaPosition = deltaPosition;
 			m_Phase = phase;
 		}
 
 		public int fingerId { get { return m_FingerId; } }
 		public Vector2 position { get { return m_Position; } }
-		public Vector2 deltaPosition { get { return m_DeltaPosition; } }
 		public TouchPhase phase { get { return m_Phase; } }
 	}
 
@@ -55,7 +53,7 @@ namespace UnityEngine
 		public static Touch GetTouch(int index)
 		{
 			Finger f = fingers[index];
-			return new Touch(f.id, f.position, f.position - f.previous, f.phase);
+			return new Touch(f.id, f.position, f.phase);
 		}
 
 		internal static void HostPress(int fingerId, Vector2 screenPosition)

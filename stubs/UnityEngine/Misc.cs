@@ -63,22 +63,13 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static bool HasKey(string key) { return key != null && values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	public static class Debug
 	{
 		internal static readonly List<string> messages = new List<string>();
-		internal static bool echo;
-		static void Write(string kind, object message)
-		{
-			string line = kind + message;
-			messages.Add(line);
-			if (echo) Console.Error.WriteLine(line);
-		}
+		static void Write(string kind, object message) { messages.Add(kind + message); }
 		public static void Log(object message) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
@@ -86,8 +77,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	public static class Resources

@@ -98,7 +98,7 @@ namespace UnityEngine
 
 		static GameObject CreateCopies(Transform source, Dictionary<object, object> map, Transform parent)
 		{
-			GameObject go = new GameObject(source.gameObject.name, true);
+			GameObject go = new GameObject(source.gameObject.name);
 			go.tag = source.gameObject.tag;
 			go.layer = source.gameObject.layer;
 			go.activeSelfField = source.gameObject.activeSelfField;

@@ -17,7 +17,6 @@ namespace UnityEngine
 		CollidedBelow = 4
 	}
 
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
 	public struct LayerMask
 	{
@@ -139,7 +138,6 @@ namespace UnityEngine
 
 		public Vector3 velocity { get { return m_Velocity; } }
 		public bool isGrounded { get { return (m_Flags & CollisionFlags.Below) != 0; } }
-		public CollisionFlags collisionFlags { get { return m_Flags; } }
 
 		internal override Bounds ComputeBounds()
 		{
@@ -248,17 +246,10 @@ namespace UnityEngine
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
 		/// <summary>Changes the velocity at once, as one fixed step of the force would.</summary>
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		public void AddForce(Vector3 force)
 		{
 			if (isKinematic) return;
-			float m = mass > 0 ? mass : 1f;
-			switch (mode)
-			{
-				case ForceMode.Force: m_Velocity = m_Velocity + force / m * Time.fixedDeltaTime; break;
-				case ForceMode.Acceleration: m_Velocity = m_Velocity + force * Time.fixedDeltaTime; break;
-				case ForceMode.Impulse: m_Velocity = m_Velocity + force / m; break;
-				case ForceMode.VelocityChange: m_Velocity = m_Velocity + force; break;
-			}
+			m_Velocity = m_Velocity + force / (mass > 0 ? mass : 1f) * Time.fixedDeltaTime;
 		}
 
 		internal void Step()

@@ -21,12 +21,6 @@ namespace UnityEngine
 			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
 		}
 
-		public Texture mainTexture
-		{
-			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
-		}
-
 		public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
 
 		public Texture GetTexture(string propertyName)
