@@ -70,7 +70,8 @@ public class BigGhostAnimation : EnemyAnimation {
 	}
 	
 	/// <summary>
-	/// A light change swaps the walk clip and freezes the enemy until onLightFinish re-enables it.
+	/// A light change swaps the walk clip and freezes the enemy until onLightFinish re-enables it;
+	/// a reload, which no onLightFinish follows, only swaps the clip and colour.
 	/// This does nothing once the ghost is disabled by its death.
 	/// </summary>
 	public void onLightChange(Message message) {
@@ -78,7 +79,7 @@ public class BigGhostAnimation : EnemyAnimation {
 			currentLightType = (message as LightMessager).lightType;
 			playWalkAnimation();
 			
-			enemy.isEnabled = false;
+			if(!(message as LightMessager).isReloading) enemy.isEnabled = false;
 		}
 	}
 	

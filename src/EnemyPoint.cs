@@ -77,8 +77,8 @@ public class EnemyPoint : MonoBehaviourExtends
 		{
 			enemy.target = target;
 			enemy.gameObject.GetComponent<EnemyAnimation>().currentLightType = currentLightType;
-			enemy.gameObject.GetComponent<EnemyAnimation>().OnSpawned();
 			enemy.OnSpawned();
+			enemy.gameObject.GetComponent<EnemyAnimation>().OnSpawned();
 		}
 	}	
 	

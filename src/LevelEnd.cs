@@ -139,15 +139,15 @@ public class LevelEnd : SalvableMonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Clears the carried item and points and stores the next scene index as the current level
-	/// before the continue button appears.
+	/// Clears the carried item and points and stores the next scene index, or level 1 after the
+	/// final level, as the current level before the continue button appears.
 	/// </summary>
 	protected void finalizeLevelEnd() {
 		StopCoroutine("showFires");
 		
 		SaveAndLoadUtil.setCurrentItem(string.Empty);
 		SaveAndLoadUtil.setCurrentPoints(0);
-		SaveAndLoadUtil.setCurrentLevel(Application.loadedLevel + 1);
+		SaveAndLoadUtil.setCurrentLevel(isFinalLevel ? 1 : Application.loadedLevel + 1);
 				
 		GameObject newContinueButton = (GameObject)Instantiate(continueButton);
 		newContinueButton.GetComponent<tk2dButton>().buttonPress = goNextLevel;

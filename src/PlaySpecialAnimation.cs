@@ -33,6 +33,7 @@ public class PlaySpecialAnimation : MonoBehaviourExtends {
 
 		playerAnim = collider.gameObject.GetComponent<PlayerAnimation>();
 		if(playerAnim != null) {
+			isPlaying = true;
 			plataformMove = collider.gameObject.GetComponent<PlataformMove>();
 			StartCoroutine(waitPlayerOnGround());
 		}

@@ -232,6 +232,7 @@ public class EnemyTests : EngineTest
 		Level(() =>
 		{
 			Ghost();
+			Kit.Light(manager, 6.5f);
 			SavePoint save = Kit.Box("Save", 7, 0.5f, 0.2f, 1).With<SavePoint>(p => p.saveNumber = 1);
 			Kit.Obj("Saves", 0, 0).With<SaveAndLoadManager>(m => { m.player = player.gameObject; m.savePoints = new List<SavePoint> { save }; });
 		});
@@ -241,9 +242,11 @@ public class EnemyTests : EngineTest
 		Assert.Equal(1, death.deathTimes);
 		Assert.Equal(7, player.transform.position.x, 1);
 		Assert.InRange(ghost.transform.position.x, x - 2.1f, x - 1.9f);
+		MessageDispatcher.Restart();
 		Host.LoadScene(1);
 		Host.Step();
 		Assert.Equal(7, player.transform.position.x, 1);
+		Assert.Equal(LightManager.LightTypes.DARK, LightManager.currentLightType);
 		Assert.True(ghost.renderer.enabled && ghost.isEnabled);
 		Assert.InRange(ghost.transform.position.x, x - 2.1f, x - 1.9f);
 		Assert.Equal("fall", Clip(ent));
@@ -252,17 +255,22 @@ public class EnemyTests : EngineTest
 	[Fact]
 	public void ASpawnedEnemyAppearsThenFliesFacingItsWayAndItsDeathPlaysFromThePoolAndGoesBack()
 	{
+		FlyingEnemy placed = null;
 		Level(() =>
 		{
 			FlyingEnemy e = Foe<FlyingEnemy>("Foe", 0, 0, 0.2f, false, f => { f.maxSpeed = 1; f.acceleration = 5; }, null, "appear", "walk");
 			EnemyAnimation a = e.GetComponent<EnemyAnimation>();
 			a.appearAnimation = "appear";
+			point.levelEnemies.Add(placed = Foe<FlyingEnemy>("Placed", 6, 1.5f, 0.2f, false, f => { f.maxSpeed = 1; f.acceleration = 5; }, null, "appear", "walk"));
+			placed.GetComponent<EnemyAnimation>().appearAnimation = "appear";
 			a.deathAnimation = Prefab("Dead", 0.3f, 0.3f, "dead");
 			a.deathAnimation.With<DeathEnemyAnimation>(d => d.deathAnimation = "dead");
 			point.enemies.Add(new Enemy { enemy = Host.MakePrefab(e.gameObject), maxEnemies = 1, appearPosition = Enemy.AppearPosition.AFTER });
 		});
-		FlyingEnemy foe = null;
-		Assert.True(Host.RunUntil(() => (foe = UnityEngine.Object.FindObjectOfType(typeof(FlyingEnemy)) as FlyingEnemy) != null, 1));
+		Host.Run(0.1f);
+		Assert.Equal(new Vector3(6, 1.5f, 0), placed.transform.position);
+		Assert.True(Host.RunUntil(() => GameObject.Find("Foe(Clone)") != null, 1));
+		FlyingEnemy foe = GameObject.Find("Foe(Clone)").GetComponent<FlyingEnemy>();
 		Assert.Equal("appear", Clip(foe));
 		Host.Run(0.1f);
 		Assert.Equal(3, foe.transform.position.x);

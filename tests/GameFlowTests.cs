@@ -317,6 +317,7 @@ public class GameFlowTests : EngineTest
 		Host.Run(0.2f);
 		Assert.False(player.gameObject.activeSelf);
 		GameObject next = Continue();
+		Assert.Equal(1, SaveAndLoadUtil.getCurrentLevel());
 		Assert.Equal(1, Fires());
 		Press(next.transform);
 		Assert.True(end.invencibleUnlock.gameObject.activeSelf);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using TouchScript.Gestures;
 using UnityEngine;
 using UnityHost;
@@ -106,6 +107,20 @@ public static class Kit
 		go.With<PlayerItem>(i => { i.itemButton = itemButton; i.lostPointsWhenDied = 1; });
 		go.With<PlataformaHold>(h => { h.shortHoldAnimation = "shortHold"; h.normalHoldAnimation = "normalHold"; h.longHoldAnimation = "longHold"; h.plataformLayers = 1; });
 		return move;
+	}
+
+	/// <summary>A light manager with one lamp at x; its effect ends 0.6 s after the lamp is touched.</summary>
+	public static LightManager Light(EnemyManager enemies, float x)
+	{
+		GameObject fx = Obj("Effect", 0, 0, typeof(ParticleSystem)), sweep = Obj("Sweep", 0, 0);
+		sweep.transform.parent = fx.transform;
+		AnimationClip clip = new AnimationClip { name = "animacao_quadrado", length = 0.6f };
+		clip.AddEvent(new AnimationEvent { time = 0.6f, functionName = "destroyEffect" });
+		sweep.With<Animation>(a => { a.clip = clip; a.AddClip(clip, clip.name); });
+		sweep.With<LightChangeEffect>();
+		Host.MakePrefab(fx);
+		Transform lamp = Box("Lamp", x, 0.5f, 0.2f, 1, true).With<LightPoint>().transform;
+		return Obj("Light", 0, 0).With<LightManager>(l => { l.enemyManager = enemies; l.lightPoints = new List<Transform> { lamp }; l.changeLightObjects = new List<ChangeLightObjects>(); l.lightChangeEffect = fx.GetComponent<ParticleSystem>(); });
 	}
 
 	/// <summary>Holds a touch anywhere for the seconds given, then lifts it.</summary>

@@ -281,6 +281,7 @@ public class ObstacleTests : EngineTest
 		Jump();
 		Until(() => Clip == "look", 1);
 		Assert.True(player.isGround);
+		Kit.Box("Rock", 2, 0.5f, 0.1f, 0.1f).With<Rigidbody>();
 		Until(() => Clip == "wave", 1);
 		Until(() => zone == null, 1);
 		Assert.Equal("run", Clip);

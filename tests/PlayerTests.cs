@@ -234,18 +234,7 @@ public class PlayerTests : EngineTest
 	{
 		Host.RegisterScene(0, () => Scene(() =>
 		{
-			GameObject fx = Kit.Obj("Effect", 0, 0, typeof(ParticleSystem));
-			Kit.Obj("Sweep", 0, 0, typeof(Animation), typeof(LightChangeEffect)).transform.parent = fx.transform;
-			Host.MakePrefab(fx);
-			EnemyManager enemies = Kit.Obj("Enemies", 0, 0).With<EnemyManager>(e => { e.target = player.transform; e.enemyPoints = new List<EnemyPoint>(); });
-			Transform lamp = Kit.Box("Lamp", 1, 0.5f, 0.2f, 1, true).With<LightPoint>().transform;
-			Kit.Obj("Light", 0, 0).With<LightManager>(l =>
-			{
-				l.enemyManager = enemies;
-				l.lightPoints = new List<Transform> { lamp };
-				l.changeLightObjects = new List<ChangeLightObjects>();
-				l.lightChangeEffect = fx.GetComponent<ParticleSystem>();
-			});
+			Kit.Light(Kit.Obj("Enemies", 0, 0).With<EnemyManager>(e => { e.target = player.transform; e.enemyPoints = new List<EnemyPoint>(); }), 1);
 			Manager(Save(0, 0), Save(1, 2));
 		}));
 		Host.LoadScene(0);
