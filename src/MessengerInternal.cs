@@ -15,80 +15,71 @@ public enum DispatcherMode {
 }
 
 /// <summary>
-/// Checks made by MessageDispatcher before and after it edits the listener table.
+/// The rules MessageDispatcher checks around each change of its listener table.
 /// </summary>
 public static class MessengerInternal {
 	
 	/// <summary>
-	/// One entry per event type, holding the combined handlers. Readonly, so MessageDispatcher's
-	/// copy of the reference always points to this same dictionary.
+	/// The handlers of each event, combined in one delegate. Readonly, so MessageDispatcher's copy
+	/// of the reference always points to this same dictionary.
 	/// </summary>
 	public static readonly Dictionary<string, Delegate> eventTable = new Dictionary<string, Delegate>();
 	
 	public const DispatcherMode DEFAULT_MODE = DispatcherMode.REQUIRE_LISTENER;
 	
 	/// <summary>
-	/// Creates the event's entry if missing. All handlers of one event must share one message
-	/// type, e.g. a Callback&lt;PlayerMessage&gt; cannot join "onPauseChanged".
+	/// Makes room for a new event. Every handler of one event takes the same message type, so a
+	/// Callback&lt;PlayerMessage&gt; cannot join "onPauseChanged".
 	/// </summary>
-	public static void OnListenerAdding(string eventType, Delegate listenerBeingAdded)
-	{
-		if (!eventTable.ContainsKey(eventType)) {
-			eventTable.Add(eventType, null);
-		}
-		
-		Delegate d = eventTable[eventType];
-		if (d != null && d.GetType() != listenerBeingAdded.GetType()) {
-			throw new ListenerException(string.Format("Attempting to add listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being added has type {2}", eventType, d.GetType(), listenerBeingAdded.GetType()));
+	public static void OnListenerAdding(string eventType, Delegate handler) {
+		Delegate handlers;
+		if (!eventTable.TryGetValue(eventType, out handlers)) {
+			eventTable[eventType] = null;
+		} else if (handlers != null && handlers.GetType() != handler.GetType()) {
+			throw new ListenerException(string.Format("Event {0} is heard through {1}; a {2} cannot listen to it.", eventType, handlers.GetType(), handler.GetType()));
 		}
 	}
 	
 	/// <summary>
-	/// Refuses an event with no handlers, and a handler whose message type differs from the
-	/// registered ones.
+	/// Only a handler of the event's own message type can leave it, and only while it has handlers.
 	/// </summary>
-	public static void OnListenerRemoving(string eventType, Delegate listenerBeingRemoved)
-	{
-		Delegate d;
-		if (!eventTable.TryGetValue(eventType, out d) || d == null) {
-			throw new ListenerException(string.Format("Attempting to remove listener for type {0} but the dispatcher doesn't know about this event type.", eventType));
+	public static void OnListenerRemoving(string eventType, Delegate handler) {
+		Delegate handlers;
+		eventTable.TryGetValue(eventType, out handlers);
+		if (handlers == null) {
+			throw new ListenerException(string.Format("Event {0} has no handlers to remove.", eventType));
 		}
-		
-		if (d.GetType() != listenerBeingRemoved.GetType()) {
-			throw new ListenerException(string.Format("Attempting to remove listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being removed has type {2}", eventType, d.GetType(), listenerBeingRemoved.GetType()));
+		if (handlers.GetType() != handler.GetType()) {
+			throw new ListenerException(string.Format("Event {0} is heard through {1}; a {2} was never among its handlers.", eventType, handlers.GetType(), handler.GetType()));
 		}
 	}
 	
 	/// <summary>
-	/// Drops the entry once its last handler is gone, so REQUIRE_LISTENER broadcasts see it as
-	/// missing.
+	/// An event left without handlers leaves the table, so a REQUIRE_LISTENER broadcast of it
+	/// throws again.
 	/// </summary>
-	public static void OnListenerRemoved(string eventType)
-	{
-		Delegate d;
-		if (eventTable.TryGetValue(eventType, out d) && d == null) {
+	public static void OnListenerRemoved(string eventType) {
+		Delegate handlers;
+		if (eventTable.TryGetValue(eventType, out handlers) && handlers == null) {
 			eventTable.Remove(eventType);
 		}
 	}
 	
-	public static void OnBroadcasting(string eventType, DispatcherMode mode)
-	{
+	public static void OnBroadcasting(string eventType, DispatcherMode mode) {
 		if (mode == DispatcherMode.REQUIRE_LISTENER && !eventTable.ContainsKey(eventType)) {
-			throw new BroadcastException(string.Format("Broadcasting message {0} but no listener found.", eventType));
+			throw new BroadcastException(string.Format("Event {0} was sent, but nothing listens to it.", eventType));
 		}
 	}
 	
-	public static BroadcastException CreateBroadcastSignatureException(Message message)
-	{
-		return new BroadcastException(string.Format("Broadcasting message {0} but listeners have a different signature than the broadcaster.", message.type));
+	public static BroadcastException CreateBroadcastSignatureException(Message message) {
+		return new BroadcastException(string.Format("Event {0} was sent as a {1}, which its handlers do not take.", message.type, message.GetType()));
 	}
 	
 	/// <summary>
 	/// MessageDispatcher.Restart has already cleared the shared table, and nothing else is kept
 	/// here.
 	/// </summary>
-	public static void Restart()
-	{
+	public static void Restart() {
 	}
 	
 }
@@ -97,15 +88,15 @@ public static class MessengerInternal {
 /// Thrown when a broadcast finds no listener, or listeners of another message type.
 /// </summary>
 public class BroadcastException : Exception {
-	public BroadcastException(string msg) : base(msg) {
+	public BroadcastException(string text) : base(text) {
 	}
 }
 
 /// <summary>
 /// Thrown when a listener is added or removed with the wrong message type, or removed from an
-/// unknown event.
+/// event that has none.
 /// </summary>
 public class ListenerException : Exception {
-	public ListenerException(string msg) : base(msg) {
+	public ListenerException(string text) : base(text) {
 	}
 }
