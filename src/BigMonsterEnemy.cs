@@ -56,7 +56,8 @@ public class BigMonsterEnemy : PlataformEnemy {
 	}
 	
 	protected void Shake() {
-		originCameraRotation = targetCamera.transform.rotation;
+		// A step during a shake keeps the rotation from before it.
+		if(!playShake) originCameraRotation = targetCamera.transform.rotation;
 		actualShakeIntensity = shakeIntensity;
 		
 		playShake = true;
@@ -75,6 +76,7 @@ public class BigMonsterEnemy : PlataformEnemy {
 	
 			if(actualShakeIntensity < 0) {
 				playShake = false;
+				targetCamera.transform.rotation = originCameraRotation;
 			}
 			
 			Vector3 eulerAngles = targetCamera.transform.rotation.eulerAngles;

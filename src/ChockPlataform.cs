@@ -92,8 +92,9 @@ public class ChockPlataform : MonoBehaviourExtends {
 				
 				if (collider.Contains(point1)) {					
 					// chama a morte do player
-					playerDeath.killPlayer(PlayerDeath.DeathType.GROUND_DEATH, this.transform);
-					audioSource.Play();
+					if (playerDeath.killPlayer(PlayerDeath.DeathType.GROUND_DEATH, this.transform)) {
+						audioSource.Play();
+					}
 				}
 			}
 		}

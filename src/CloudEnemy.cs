@@ -12,6 +12,7 @@ public class CloudEnemy : EnemyBase {
 	
 	protected bool lightningStarted;
 	protected tk2dAnimatedSprite lightAnimation;
+	protected float lightHeight;
 	
 	protected override void Awake()
 	{
@@ -20,6 +21,8 @@ public class CloudEnemy : EnemyBase {
 		// pool.
 		OnSpawned();
 		GameObject newLightEffect = Instantiate(lightEffect) as GameObject;
+		// The bolt's height at scale 1, read while the effect is still active.
+		lightHeight = newLightEffect.renderer.bounds.size.y / newLightEffect.GetComponent<tk2dAnimatedSprite>().scale.y;
 		newLightEffect.SetActive(false);
 		// Places the effect just under the cloud: a quarter of the cloud height down, plus half
 		// the effect height so its top edge sits there.
@@ -62,7 +65,7 @@ public class CloudEnemy : EnemyBase {
 		if(Physics.Raycast(new Vector3(target.position.x, transform.position.y, transform.position.z), Vector3.down, out hit, 3))
 		{
 			// Stretches the bolt vertically so its height equals the distance to whatever was hit.
-			lightAnimation.scale = new Vector3(lightAnimation.scale.x, hit.distance / lightAnimation.gameObject.renderer.bounds.size.y, lightAnimation.scale.z);
+			lightAnimation.scale = new Vector3(lightAnimation.scale.x, hit.distance / lightHeight, lightAnimation.scale.z);
 			if(hit.transform == target) 
 			{
 				targetCollision();

@@ -33,9 +33,10 @@ public class CollectedItem : MonoBehaviourExtends
 			{
 				audio.Play();
 			}
-			// The object is hidden at once but kept alive one second so the pickup sound can
-			// finish.
+			// The object is hidden and stops collecting at once but is kept alive one second so the
+			// pickup sound can finish.
 			renderer.enabled = false;
+			GetComponent<BoxCollider>().enabled = false;
 			StartCoroutine(waitAudio());
 		}
 	}

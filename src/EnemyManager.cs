@@ -101,8 +101,9 @@ public class EnemyManager : MonoBehaviourExtends {
 	public void onLevelEnd (Message message)
 	{
 		isEnabled = false;
-		// Passing false clears enemies without running their destroy handling, and disabling the
-		// manager keeps points from restarting.
+		// Passing false clears enemies without running their destroy handling; the points stop,
+		// and disabling the manager keeps them from restarting.
+		foreach(EnemyPoint enemyPoint in enemyPoints) enemyPoint.StopPoint();
 		destroyAllEnemies(target.gameObject, false);
 	}
 	

@@ -101,7 +101,9 @@ public class EnemyPoint : MonoBehaviourExtends
 		_isRuning = true;
 		// Resetting lastInstantiate delays the first spawn by minInterval after the point starts.
 		lastInstantiate = Time.time;
+		// Enemies of an earlier run that are still out keep counting against maxEnemies.
 		totalEnemies = 0;
+		foreach(Enemy enemy in enemies) totalEnemies += enemy.currentEnemies.Count;
 	}
 	
 	public void StopPoint()
@@ -152,7 +154,7 @@ public class EnemyPoint : MonoBehaviourExtends
 	protected void checkEnemiesDistance()
 	{
 		foreach(Enemy enemy in enemies){
-			for(int i=0; i < enemy.currentEnemies.Count;i++){
+			for(int i=enemy.currentEnemies.Count-1; i >= 0;i--){
 				Transform enemyTransfom = enemy.currentEnemies[i];
 				// Enemies farther than viewSize.x + maxLeftDistancy from the target on either side
 				// are returned to the pool without playing a death. For example, with the target

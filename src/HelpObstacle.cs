@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// When the target enters while airborne, this obstacle plays its attack animation and destroys
-/// enemies in a short line to one side.
+/// enemies in a line as long as killDirection, to the side it points.
 /// </summary>
 public class HelpObstacle : MonoBehaviourExtends {
 	
@@ -49,7 +49,7 @@ public class HelpObstacle : MonoBehaviourExtends {
 		
 		EnemyBase enemy;
 		// Procura os inimigos na mesma linha horizontal desse obstáculo
-		RaycastHit[] hits = Physics.SphereCastAll(this.transform.position, 0.1f, Vector3.right * killDirection, 0.3f);
+		RaycastHit[] hits = Physics.SphereCastAll(this.transform.position, 0.1f, Vector3.right * killDirection, Mathf.Abs(killDirection));
 		foreach(RaycastHit hit in hits) {
 			enemy = hit.collider.gameObject.GetComponent<EnemyBase>();
 			if (enemy != null) {

@@ -27,8 +27,9 @@ public class IncreasePointItem : MonoBehaviourExtends
 			{
 				audio.Play();
 			}
-			// Hidden immediately; destruction waits one second for the audio.
+			// Hidden and no longer touched immediately; destruction waits one second for the audio.
 			renderer.enabled = false;
+			GetComponent<BoxCollider>().enabled = false;
 			StartCoroutine(waitAudio());
 		}
 	}

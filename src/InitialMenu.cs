@@ -235,11 +235,11 @@ public class InitialMenu : MonoBehaviourExtends
 		Vector2 gameTop = GUIUtil.getScreenPosition(ScreenPosition.TopCenter, credits.transform.position.z);
 		bool showCredits = true;
 		_credits.SetActive(true);
-		// A tap on the credits stops the scroll early; each visit adds another anonymous handler
-		// that is never removed.
-		_credits.GetComponent<tk2dButton>().buttonPress +=delegate(tk2dButton button) {
+		// A tap on the credits stops the scroll early; the handler is removed when the visit ends.
+		tk2dButton.ButtonPress stopCredits = delegate(tk2dButton button) {
 			showCredits = false;
 		};
+		_credits.GetComponent<tk2dButton>().buttonPress += stopCredits;
 		// Starts with the credits' top edge at the bottom of the screen, half its height below the
 		// bottom-centre point.
 		_credits.transform.position = GUIUtil.getObjectPosition(credits, ScreenPosition.BottomCenter) + Vector3.down * (_credits.renderer.bounds.size.y/2);
@@ -254,7 +254,7 @@ public class InitialMenu : MonoBehaviourExtends
 				showCredits = false;
 			}
 		}
-		_credits.GetComponent<tk2dButton>().buttonPress -= creditsPress;
+		_credits.GetComponent<tk2dButton>().buttonPress -= stopCredits;
 		_credits.SetActive(false);
 		changeState(InitialMenuState.MENU);
 	}

@@ -46,13 +46,13 @@ public class Pause : MonoBehaviourExtends
 		
 		// Recupera o estado do audio
 		_isAudioEnabled = SaveAndLoadUtil.getAudioEnabled();
-		audioButton.initialState = isAudioEnabled ? tk2dToggleButton.ButtonState.ON : tk2dToggleButton.ButtonState.OFF;
-		audioButton.setState(audioButton.initialState);
 		if (!_isAudioEnabled) {
 			audioSource.Pause();
 		}
 		
 		if (pauseButton != null && menuButton != null && restartButton != null && audioButton != null) {
+			audioButton.initialState = isAudioEnabled ? tk2dToggleButton.ButtonState.ON : tk2dToggleButton.ButtonState.OFF;
+			audioButton.setState(audioButton.initialState);
 			
 			pauseButton.buttonPress = pauseButtonStateChange;
 			menuButton.buttonPress = menuButtonStateChange;

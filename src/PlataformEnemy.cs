@@ -54,7 +54,7 @@ public class PlataformEnemy : MoveEnemy {
 	protected void VerifyJumpBlocks()
 	{
 		Debug.DrawRay(transform.position,Vector3.right * currentDirection  *(renderer.bounds.size.x/2 + 0.05f),Color.green);
-		if(Physics.Raycast(new Vector3(transform.position.x + renderer.bounds.size.x/2,transform.position.y,transform.position.z),Vector3.right * currentDirection,renderer.bounds.size.x/2 + 0.05f,groundLayer) && isGround)
+		if(Physics.Raycast(new Vector3(transform.position.x + renderer.bounds.size.x/2 * currentDirection,transform.position.y,transform.position.z),Vector3.right * currentDirection,renderer.bounds.size.x/2 + 0.05f,groundLayer) && isGround)
 		{
 			_moveDirection.y = jumpHeight;
 		}

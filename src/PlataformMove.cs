@@ -127,6 +127,8 @@ public class PlataformMove : MonoBehaviourExtends {
 
 	void OnDestroy() {
 		MessageDispatcher.RemoveListener<LevelEndMessage>("onLevelEnd", onLevelEnd);
+		if (jumpPressTrigger != null)
+			jumpPressTrigger.StateChanged -= jumpTriggerPress;
 	}
 	
 	/// <summary>
@@ -247,10 +249,11 @@ public class PlataformMove : MonoBehaviourExtends {
 			_fallYPostion = controller.transform.position.y;
 			
 		} else if(isGround && fallYPostion != 0.0) {
-			// Landing after a recorded fall broadcasts onFall with the start height and subtracts
-			// fallDecelerate from forward speed.
+			// Landing after a recorded fall broadcasts onFall with the start height; a fall from
+			// higher than the fall limit also subtracts fallDecelerate from forward speed.
 			MessageDispatcher.Broadcast<PlayerMessage>(new PlayerMessage("onFall", controller.transform.position, moveDirection, fallYPostion), DispatcherMode.DONT_REQUIRE_LISTENER);
-			_moveDirection.x -= fallDecelerate;
+			if(fallYPostion - controller.transform.position.y > maxFallHeight + modifyMaxFallHeight)
+				_moveDirection.x -= fallDecelerate;
 			_fallYPostion = 0.0f;
 		}
 	}
@@ -344,7 +347,7 @@ public class PlataformMove : MonoBehaviourExtends {
 
 		// Only a press on the ground starts a jump; jumpPressed blocks repeats until the gesture
 		// ends, and ending it stops the extension.
-		if(e.State == TouchScript.Gestures.Gesture.GestureState.Began && isGround && inputEnabled && !pause && !jumpPressed) {
+		if(e.State == TouchScript.Gestures.Gesture.GestureState.Began && isGround && inputEnabled && allowJump && !pause && !jumpPressed) {
 
 			jumpPressed = true;
 			canJump = true;

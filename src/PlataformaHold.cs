@@ -71,8 +71,8 @@ public class PlataformaHold : MonoBehaviourExtends {
 		RaycastHit hit;
 		float posY = gameObject.transform.position.y + (gameObject.renderer.bounds.size.y/2.0f);
 		// Casts down from just ahead and above the head to find the ledge top that the climb ends
-		// on.
-		Physics.Raycast(new Vector3(transform.position.x + 0.1f, posY + 0.3f, transform.position.z), Vector3.up * (-1), out hit, 0.5f, plataformLayers);
+		// on; with no top to stand on there is no climb.
+		if(!Physics.Raycast(new Vector3(transform.position.x + 0.1f, posY + 0.3f, transform.position.z), Vector3.up * (-1), out hit, 0.5f, plataformLayers)) return;
 
 		finalY = hit.point.y;
 		isHolding = true;

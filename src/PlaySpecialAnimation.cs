@@ -88,7 +88,7 @@ public class PlaySpecialAnimation : MonoBehaviourExtends {
 	public override void onPause(PauseMessage pauseMessanger) {
 		base.onPause(pauseMessanger);
 		
-		if(animation != null) {
+		if(playerAnim != null) {
 			if(pause) {
 				playerAnim.tk2danimation.Pause();
 			} else {

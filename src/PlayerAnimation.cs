@@ -111,7 +111,7 @@ public class PlayerAnimation : MonoBehaviourExtends {
 
 	public bool playSpecialAnimation(string animationName) {
 		startAnimation(animationName);
-		return internalAnimation;
+		return !internalAnimation;
 	}
 
 	public bool playSpecialAnimation(string animationName, bool stopAnimation, bool stopMovement = false) {

@@ -162,7 +162,7 @@ public class PlayerItem : MonoBehaviourExtends
 		
 		isEnabled = false;
 		// Moves the button along the forward axis to z = 15 instead of deactivating it.
-		itemButton.transform.position = Vector3.forward * 15;
+		if(itemButton != null) itemButton.transform.position = Vector3.forward * 15;
 	}
 	
 	protected void onPlayerDeath(Message message)
@@ -177,7 +177,7 @@ public class PlayerItem : MonoBehaviourExtends
 		// Losing more points than held clamps to zero, e.g. 3 points minus 5 gives 0.
 		_currentPoints -= lostPointsWhenDied; 
 		
-		itemButton.gameObject.active = false;
+		if(itemButton != null) itemButton.gameObject.active = false;
 		
 		if(_currentPoints < 0)
 		{

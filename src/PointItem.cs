@@ -20,6 +20,8 @@ public class PointItem : MonoBehaviourExtends
 			{
 				finalParticle.enableEmission = true;
 			}
+			// No longer touched, so the point is added once.
+			GetComponent<BoxCollider>().enabled = false;
 			// Started by name so waitParticle can stop itself by name.
 			StartCoroutine("waitParticle");
 		}

@@ -227,6 +227,9 @@ public class SchoolAlarm : SalvableMonoBehaviour {
 			                                   PlayerPrefs.GetFloat(BIG_BOSS_POS + "Z"));
 			// Vector3.right is subtracted again: saved at x 10, the enemy is placed at x 9.
 			lastEnemy.position = lastEnemyPos - Vector3.right;
+		} else if (lastEnemy != null) {
+			// An alarm turned on after the save goes off again, with its enemy and listener.
+			changeAlarmState(false, _currentCollider);
 		}
 	}
 

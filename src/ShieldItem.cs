@@ -55,9 +55,8 @@ public class ShieldItem : ItemBase
 	#region message observer methods
 	protected void onLightChange(Message message) 
 	{
-		// Toggled by both start and finish messages, so a matched pair of light-change messages
-		// leaves it off.
-		waitingLight = !waitingLight;
+		// Set by the start message and cleared by the finish message.
+		waitingLight = message.type == LightMessager.ON_START_LIGHT_CHANGE;
 	}
 	#endregion
 }

@@ -69,7 +69,7 @@ public class SlowTarget : MonoBehaviourExtends {
 			} else {
 				// Ao sair da área, retorna a animação normal do alvo
                 if (targetIsIn) {
-                    playerAnimation.stopSpecialAnimation(true, true);
+                    if (playerAnimation != null) playerAnimation.stopSpecialAnimation(true, true);
                     targetIsIn = false;
 
                     // Termina o som

@@ -16,9 +16,8 @@ public class SpecialAnimation {
 	
 	public void startAnimation(PlayerAnimation animation, FinishSpecialAnimation finishDelegate) {
 		this.animation = animation;
-		// Delegates are added, not replaced, so reusing the same step calls every earlier callback
-		// as well.
-		finishSpecialAnimation += finishDelegate;
+		// Replaced, not added, so a step started again calls only its newest callback.
+		finishSpecialAnimation = finishDelegate;
 		
 		if(initialPosition != Vector2.zero) {
 			animation.transform.position += new Vector3 ( initialPosition.x, initialPosition.y, 0.0f);

@@ -73,10 +73,11 @@ public class EnemyTests : EngineTest
 	[Fact]
 	public void CloudStrikesThePlayerPassingBelowIt()
 	{
+		CloudEnemy cloud = null;
 		Level(() =>
 		{
 			GameObject bolt = Prefab("Bolt", 0.2f, 0.5f, "bolt");
-			Foe<CloudEnemy>("Cloud", 2, 1.2f, 0.4f, false, c => { c.lightningTime = 0.3f; c.lightEffect = bolt; c.lightEffectAnimation = "bolt"; c._target = player.transform; }, null, "walk");
+			cloud = Foe<CloudEnemy>("Cloud", 2, 1.2f, 0.4f, false, c => { c.lightningTime = 0.3f; c.lightEffect = bolt; c.lightEffectAnimation = "bolt"; c._target = player.transform; }, null, "walk");
 		});
 		Assert.True(Host.RunUntil(() => GameObject.Find("Bolt(Clone)") != null, 2));
 		tk2dAnimatedSprite bolt = GameObject.Find("Bolt(Clone)").GetComponent<tk2dAnimatedSprite>();
@@ -86,6 +87,12 @@ public class EnemyTests : EngineTest
 		Assert.Equal((1.2f - 0.301f) / 0.5f, bolt.scale.y, 2);
 		Host.Run(0.3f);
 		Assert.Null(GameObject.Find("Bolt(Clone)"));
+		// a second strike stretches the bolt to the same distance again
+		cloud._target = new GameObject("Away").transform;
+		Host.Step();
+		cloud._target = player.transform;
+		Host.Step();
+		Assert.Equal((1.2f - 0.301f) / 0.5f, bolt.scale.y, 2);
 	}
 
 	ShootherEnemy Shooter()

@@ -199,6 +199,8 @@ public class GameFlowTests : EngineTest
 		Press(pause.pauseButton);
 		Press(pause.menuButton);
 		Assert.Equal(0, Application.loadedLevel);
+		// the cleared listeners are removed again, without a fault, as each scene is torn down
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 	}
 
 	static PointPropertie Prop(string name, Transform target = null, string component = null)

@@ -141,7 +141,7 @@ public class LightAndSpawnTests : EngineTest
 	[Fact]
 	public void WalkersTurnAtWallsJumpBlocksAndHolesAndChaseTheTarget()
 	{
-		Transform chaser = null, turner = null, jumper = null, leaper = null;
+		Transform chaser = null, turner = null, jumper = null, leaper = null, lefty = null;
 		Host.Build(() =>
 		{
 			Level(false);
@@ -151,15 +151,19 @@ public class LightAndSpawnTests : EngineTest
 			Kit.Box("Block", 3, 6.125f, 0.3f, 0.25f).layer = 10;
 			Kit.Ground(-10, 3, 9);
 			Kit.Ground(3.4f, 10, 9);
+			Kit.Ground(-10, 10, 12);
+			Kit.Box("Block", 3, 12.125f, 0.3f, 0.25f).layer = 10;
 			chaser = Walker(5, 0, e => e.targetSeeker = true).transform;
 			turner = Walker(2, 3).transform;
 			jumper = Walker(2, 6, e => e.jumpBlocks = true).transform;
 			leaper = Walker(2, 9, e => e.jumpHoles = true).transform;
-			Manage(target, -5, 0, 0, new List<EnemyBase>(Array.ConvertAll(new[] { chaser, turner, jumper, leaper }, g => g.GetComponent<EnemyBase>())));
+			lefty = Walker(4, 12, e => { e.jumpBlocks = true; e.targetSeeker = true; }).transform;
+			Manage(target, -5, 0, 0, new List<EnemyBase>(Array.ConvertAll(new[] { chaser, turner, jumper, leaper, lefty }, g => g.GetComponent<EnemyBase>())));
 		});
 		Host.Run(1.5f);
 		float back = X(chaser);
 		Assert.True(back < 4);
+		Assert.True(X(lefty) < 2.8f);
 		target.position = new Vector3(9, 0.15f, 0);
 		Host.Run(1.5f);
 		Assert.True(X(chaser) > back + 0.5f);
@@ -208,14 +212,23 @@ public class LightAndSpawnTests : EngineTest
 		});
 		Host.Run(0.1f);
 		Transform first = kind.currentEnemies[0];
+		// a restarted point still counts its live enemy against its cap of one
+		manager.enemyPoints[0].StopPoint();
+		manager.enemyPoints[0].StartPoint();
+		Host.Run(0.1f);
+		Assert.Equal(1, kind.currentEnemiesCount);
 		Assert.True(Host.RunUntil(() => !Spawned(first), 6));
 		Assert.InRange(X(first), 5.7f, 5.8f);
 		target.position = new Vector3(5, 0.15f, 0);
 		Host.Run(1);
 		Assert.Equal(1, kind.currentEnemiesCount);
 		Transform last = kind.currentEnemies[0];
+		target.position = new Vector3(1, 0.15f, 0);
+		Host.Step();
+		Assert.True(manager.enemyPoints[0].isRuning);
 		MessageDispatcher.Broadcast(new LevelEndMessage("onLevelEnd"));
 		Assert.False(Spawned(last));
+		Host.Run(0.5f);
 		Assert.Equal(0, kind.currentEnemiesCount);
 	}
 

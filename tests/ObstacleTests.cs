@@ -76,7 +76,7 @@ public class ObstacleTests : EngineTest
 		Assert.Equal(1, Death.deathTimes);
 	}
 
-	HelpObstacle Helper()
+	HelpObstacle Helper(float at = 2.3f)
 	{
 		HelpObstacle help = null;
 		Level(() =>
@@ -84,7 +84,7 @@ public class ObstacleTests : EngineTest
 			GameObject bat = Enemy<MoveEnemy>(m => { }), dead = Kit.Obj("Dead", 0, 0, typeof(MeshRenderer));
 			dead.Clips(Kit.Clip("die", true, 30)).gameObject.With<DeathEnemyAnimation>(d => d.deathAnimation = "die");
 			bat.GetComponent<EnemyAnimation>().deathAnimation = Host.MakePrefab(dead);
-			EnemyPoint point = Kit.Obj("Point", 2.3f, 0.5f).With<EnemyPoint>(p => { p.levelEnemies = new List<EnemyBase>(); p.maxLeftDistancy = 5; p.enemies = new List<global::Enemy> { new global::Enemy { enemy = bat, maxEnemies = 1, appearPosition = global::Enemy.AppearPosition.AFTER } }; });
+			EnemyPoint point = Kit.Obj("Point", at, 0.5f).With<EnemyPoint>(p => { p.levelEnemies = new List<EnemyBase>(); p.maxLeftDistancy = 5; p.enemies = new List<global::Enemy> { new global::Enemy { enemy = bat, maxEnemies = 1, appearPosition = global::Enemy.AppearPosition.AFTER } }; });
 			enemies.enemyPoints.Add(point);
 			help = Kit.Box("Helper", 2, 0.5f, 0.3f, 1, true).With<HelpObstacle>(h => { h.target = player.transform; h.normalAnimation = "rest"; h.attackAnimation = "attack"; h.killDirection = 1; h.enemyManager = enemies; });
 			help.gameObject.Clips(Kit.Clip("rest", false), Kit.Clip("attack"));
@@ -95,10 +95,11 @@ public class ObstacleTests : EngineTest
 	[Fact]
 	public void HelperAttacksTheEnemiesBesideItWhenThePlayerJumpsPast()
 	{
-		HelpObstacle help = Helper();
+		// the enemy stands 0.8 away, inside the helper's reach of 1
+		HelpObstacle help = Helper(2.8f);
 		tk2dAnimatedSprite sprite = help.GetComponent<tk2dAnimatedSprite>();
 		Jump();
-		Assert.InRange(At(Find<DeathEnemyAnimation>()).x, 2.2f, 2.4f);
+		Assert.InRange(At(Find<DeathEnemyAnimation>()).x, 2.7f, 2.9f);
 		Assert.Equal("attack", sprite.CurrentClip.name);
 		Host.Run(0.3f);
 		Assert.Equal("rest", sprite.CurrentClip.name);
@@ -150,16 +151,19 @@ public class ObstacleTests : EngineTest
 		Assert.True(c.audioSource.isPlaying);
 	}
 
-	SlowTarget Slow(float x, float y)
+	SlowTarget Slow(float x, float y, GameObject mud = null)
 	{
-		return Kit.Obj("Mud", x, y).With<SlowTarget>(s => { s.plataformMove = player; s.playerAnimation = player.GetComponent<PlayerAnimation>(); s.range = new Vector2(1, 0.5f); s.slowVelocity = 1; s.slowAnimation = "slow"; s.slowAudio = Sound(); });
+		return (mud ?? Kit.Obj("Mud", x, y)).With<SlowTarget>(s => { s.plataformMove = player; s.playerAnimation = player.GetComponent<PlayerAnimation>(); s.range = new Vector2(1, 0.5f); s.slowVelocity = 1; s.slowAnimation = "slow"; s.slowAudio = Sound(); });
 	}
 
 	[Fact]
 	public void SlowZoneSlowsThePlayerAndBlocksItsJump()
 	{
 		SlowTarget slow = null;
-		Level(() => slow = Slow(3, 0.15f));
+		// the zone's object comes before the touch's, so each frame it holds the jump back first
+		Host.Build(() => { GameObject mud = Kit.Obj("Mud", 3, 0.15f); Scene(() => slow = Slow(3, 0.15f, mud)); });
+		int jumps = 0;
+		MessageDispatcher.AddListener<PlayerMessage>("onJump", m => jumps++);
 		Until(() => X > 2.3f);
 		Host.Step();
 		Assert.InRange(V, 0.45f, 0.51f);
@@ -169,14 +173,15 @@ public class ObstacleTests : EngineTest
 		Host.Press(1, new Vector2(10, 10));
 		for (int i = 0; i < 40; i++) { Host.Step(); top = Mathf.Max(top, At(player).y); }
 		Host.Release(1);
-		Assert.True(top < 0.4f);
+		Assert.True(top < 0.16f);
+		Assert.Equal(0, jumps);
 	}
 
 	[Fact]
 	public void SlowZoneActsOnlyInsideItsBoxAndReleasesThePlayerOnLeaving()
 	{
-		SlowTarget slow = null, high = null;
-		Level(() => { slow = Slow(3, 0.15f); high = Slow(6.5f, 1.2f); });
+		SlowTarget slow = null, high = null, bare = null;
+		Level(() => { slow = Slow(3, 0.15f); high = Slow(6.5f, 1.2f); bare = Slow(9, 0.15f); bare.playerAnimation = null; });
 		Until(() => X > 1.9f);
 		Assert.InRange(V, 1.49f, 1.51f);
 		Until(() => X > 4, 5);
@@ -187,6 +192,11 @@ public class ObstacleTests : EngineTest
 		Until(() => X > 6.5f);
 		Assert.InRange(V, 1.49f, 1.51f);
 		Assert.False(high.audio.isPlaying);
+		// a zone with no player animation to switch slows and releases the same way
+		Until(() => X > 8.5f, 2);
+		Assert.True(bare.audio.isPlaying);
+		Until(() => X > 10.5f, 5);
+		Assert.False(bare.audio.isPlaying);
 	}
 
 	void Alarm(bool scare, params float[] signs)
@@ -246,6 +256,23 @@ public class ObstacleTests : EngineTest
 		Assert.Same(player.transform, Dog.target);
 		Until(() => Dog == null);
 		Assert.InRange(X, 6.7f, 7);
+
+		// an alarm turned on after the last save goes off with its enemy when the player dies
+		Host.Reset();
+		MessageDispatcher.Restart();
+		Host.RegisterScene(2, () => Scene(() =>
+		{
+			Alarm(false, 2);
+			SavePoint save = Kit.Box("Save", 1, 0.16f, 0.2f, 1, true).With<SavePoint>(p => p.saveNumber = 1);
+			Kit.Obj("Saves", 0, 0).With<SaveAndLoadManager>(m => { m.player = player.gameObject; m.savePoints = new List<SavePoint> { save }; });
+		}));
+		Host.LoadScene(2);
+		Until(() => Dog != null);
+		Death.killPlayer(PlayerDeath.DeathType.NONE, null);
+		Until(() => Dog == null, 1);
+		Until(() => Dog != null);
+		Host.Step();
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(PlataformEnemy)));
 	}
 
 	PlaySpecialAnimation Zone(bool music, bool ground)

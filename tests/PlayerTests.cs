@@ -95,7 +95,9 @@ public class PlayerTests : EngineTest
 		}
 		Assert.Matches("^idle run jump startFall fall .*shortFall .*startFall fall .*longFall", string.Join(" ", clips));
 		Assert.Equal(2, drops.Count);
-		Assert.All(drops, d => Assert.InRange(d, 0.24f, 0.26f));
+		// the jump lands within maxFallHeight at no cost; the drop off the edge is longer
+		Assert.True(drops[0] <= 0);
+		Assert.InRange(drops[1], 0.24f, 0.26f);
 	}
 
 	void Hold(string clip, float top, Action scene, float y = 0)
@@ -116,6 +118,11 @@ public class PlayerTests : EngineTest
 		Hold("shortHold", 0.145f, () => Kit.Box("Step", 3, -0.355f, 2, 1));
 		Hold("normalHold", 1.95f, () => Kit.Box("Ledge", 3.4f, -0.05f, 4, 4), 2);
 		Hold("longHold", 1.3f, () => Kit.Box("Ledge", 4, -0.7f, 4, 4), 2);
+		// a post too thin for the ray that finds the top to stand on is not climbed
+		Level(() => { player.GetComponent<CharacterController>().radius = 0.08f; Kit.Box("Post", 3.01f, 2.073f, 0.015f, 0.146f); }, 40, 2);
+		float low = 9;
+		for (int i = 0; i < 150; i++) { Host.Step(); low = Math.Min(low, player.transform.position.y); }
+		Assert.True(low > 2);
 	}
 
 	[Fact]
@@ -135,6 +142,13 @@ public class PlayerTests : EngineTest
 		Assert.Equal(0, Item.currentPoints);
 		Host.Run(0.5f);
 		Assert.True(Death.killPlayer(PlayerDeath.DeathType.NONE, null));
+		Assert.Equal(0, Item.currentPoints);
+		// a player without an item button dies and respawns the same way
+		Level(() => { Item.itemButton = null; Manager(Save(0, -1)); });
+		Host.Run(1);
+		Assert.True(Death.killPlayer(PlayerDeath.DeathType.NONE, null));
+		Assert.True(Host.RunUntil(() => Said("onDeath") == 3, 1));
+		Assert.Equal(-1, player.transform.position.x, 2);
 		Assert.Equal(0, Item.currentPoints);
 	}
 

@@ -31,8 +31,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Its bounds are a box of the host-set size around its object's position, times the scale (empty
-	/// on a prefab, which is in no scene). Its
+	/// Its bounds are a box of the host-set size around its object's position, times the scale and a
+	/// sprite's mesh scale (empty on a prefab, which is in no scene). Its
 	/// material is its own: first read on a renderer that has none of its own, it copies the one it shares.
 	/// </summary>
 	public class Renderer : Component
@@ -50,6 +50,8 @@ namespace UnityEngine
 			{
 				if (gameObject.IsPrefab) return new Bounds(Vector3.zero, Vector3.zero);
 				Vector3 s = transform.lossyScale;
+				tk2dSprite sprite = GetComponent<tk2dSprite>();
+				if (sprite != null) s = Vector3.Scale(s, sprite.scale);
 				return new Bounds(transform.position, Vector3.Scale(size, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z))));
 			}
 		}
