@@ -22,8 +22,6 @@ public static class MessageDispatcher {
 	
 	public static void RemoveListener<T> (string eventType, Callback<T> handler) where T : Message
 	{
-		// An event cleared by Restart has nothing left to remove, as when a scene is torn down.
-		if (!eventTable.ContainsKey(eventType)) return;
 		MessengerInternal.OnListenerRemoving (eventType, handler);   
 		// Handlers must be removed with the same T they were added with, or the cast fails.
 		eventTable[eventType] = (Callback<T>)eventTable[eventType] - handler;

@@ -41,15 +41,15 @@ public static class MessengerInternal {
 	}
 	
 	/// <summary>
-	/// Only a handler of the event's own message type can leave it, and only while it has handlers.
+	/// Only a handler of the event's own message type can leave it. An event with no handlers, as
+	/// after Restart while a scene is torn down, gets an empty entry that OnListenerRemoved drops.
 	/// </summary>
 	public static void OnListenerRemoving(string eventType, Delegate handler) {
 		Delegate handlers;
 		eventTable.TryGetValue(eventType, out handlers);
 		if (handlers == null) {
-			throw new ListenerException(string.Format("Event {0} has no handlers to remove.", eventType));
-		}
-		if (handlers.GetType() != handler.GetType()) {
+			eventTable[eventType] = null;
+		} else if (handlers.GetType() != handler.GetType()) {
 			throw new ListenerException(string.Format("Event {0} is heard through {1}; a {2} was never among its handlers.", eventType, handlers.GetType(), handler.GetType()));
 		}
 	}
@@ -93,8 +93,7 @@ public class BroadcastException : Exception {
 }
 
 /// <summary>
-/// Thrown when a listener is added or removed with the wrong message type, or removed from an
-/// event that has none.
+/// Thrown when a listener is added or removed with the wrong message type.
 /// </summary>
 public class ListenerException : Exception {
 	public ListenerException(string text) : base(text) {
