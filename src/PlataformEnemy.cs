@@ -26,11 +26,11 @@ public class PlataformEnemy : MoveEnemy {
 		base.Awake ();
 		
 		// The layer is chosen by whether the enemy passes blocks, and a boss overrides both. The
-		// physics layer matrix depends on these numbers.
-		if(!passBlocks) gameObject.layer = 8;
-		else gameObject.layer = 9;
+		// physics layer matrix depends on these layers.
+		if(!passBlocks) gameObject.layer = NORMAL_ENEMY_LAYER;
+		else gameObject.layer = COLLIDER_ENEMY_LAYER;
 		
-		if(boss) gameObject.layer = 16;
+		if(boss) gameObject.layer = BOSS_LAYER;
 		
 	}
   
@@ -76,8 +76,8 @@ public class PlataformEnemy : MoveEnemy {
 		Debug.DrawRay(transform.position,Vector3.right * currentDirection);
 		RaycastHit hit;
 		if(Physics.Raycast(transform.position,Vector3.right * currentDirection,out hit,0.3f) && isGround && !passBlocks){
-			// Only objects on layer 10 turn the enemy around.
-			if(hit.transform.gameObject.layer == 10){
+			// Only objects on the blocks layer turn the enemy around.
+			if(hit.transform.gameObject.layer == BLOCKS_LAYER){
 				currentDirection*=-1;
 				_moveDirection.x = 0;
 			}			

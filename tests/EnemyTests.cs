@@ -198,7 +198,7 @@ public class EnemyTests : EngineTest
 		Kit.Box("Ledge", 8, 1, 1, 0.2f);
 		ent = Foe<PlataformEnemy>("Ent", 8, 1.351f, 0.5f, false, e => { }, typeof(EntEnemyAnimation), "walk", "fall");
 		ent.GetComponent<EntEnemyAnimation>().entDeathAnimation = "fall";
-		ghost = Foe<BigGhostEnemy>("Ghost", -1, 1.5f, 0.4f, true, g => { g.maxSpeed = 3; g.acceleration = 6; g.targetSeeker = true; g._target = player.transform; g.startColliderObject = start; g.entEnemy = ent; g.ignoreColliderLayers = new[] { 0, 8 }; g.gameObject.layer = 16; g.saveEnemyProperties = true; }, typeof(BigGhostAnimation), "walk", "attack", "die");
+		ghost = Foe<BigGhostEnemy>("Ghost", -1, 1.5f, 0.4f, true, g => { g.maxSpeed = 3; g.acceleration = 6; g.targetSeeker = true; g._target = player.transform; g.startColliderObject = start; g.entEnemy = ent; g.ignoreColliderLayers = new[] { 0, EnemyBase.NORMAL_ENEMY_LAYER }; g.gameObject.layer = EnemyBase.BOSS_LAYER; g.saveEnemyProperties = true; }, typeof(BigGhostAnimation), "walk", "attack", "die");
 		ghost.gameObject.With<BigGhostAnimation>(a => { a.whiteMoveAnimation = a.darkMoveAnimation = "walk"; a.DeathAnimation = "die"; a.attackAudio = new AudioClip(); a.blackCamera = black; });
 	}
 

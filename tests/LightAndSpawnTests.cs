@@ -19,7 +19,7 @@ public class LightAndSpawnTests : EngineTest
 		go.Clips(Kit.Clip("walk", false), Kit.Clip("attack"));
 		go.With<PlataformEnemy>(e =>
 		{
-			e.maxSpeed = 1; e.acceleration = 5; e.gravity = 10; e.jumpHeight = 3; e.groundLayer = 1 << 10;
+			e.maxSpeed = 1; e.acceleration = 5; e.gravity = 10; e.jumpHeight = 3; e.groundLayer = 1 << EnemyBase.BLOCKS_LAYER;
 			e.ignoreColliderLayers = new int[0]; e.deathType = PlayerDeath.DeathType.NORMAL_DEATH;
 			if (set != null) set(e);
 		});
@@ -146,13 +146,13 @@ public class LightAndSpawnTests : EngineTest
 		{
 			Level(false);
 			Kit.Ground(-10, 10, 3);
-			Kit.Box("Wall", 3, 4, 0.2f, 2).layer = 10;
+			Kit.Box("Wall", 3, 4, 0.2f, 2).layer = EnemyBase.BLOCKS_LAYER;
 			Kit.Ground(-10, 10, 6);
-			Kit.Box("Block", 3, 6.125f, 0.3f, 0.25f).layer = 10;
+			Kit.Box("Block", 3, 6.125f, 0.3f, 0.25f).layer = EnemyBase.BLOCKS_LAYER;
 			Kit.Ground(-10, 3, 9);
 			Kit.Ground(3.4f, 10, 9);
 			Kit.Ground(-10, 10, 12);
-			Kit.Box("Block", 3, 12.125f, 0.3f, 0.25f).layer = 10;
+			Kit.Box("Block", 3, 12.125f, 0.3f, 0.25f).layer = EnemyBase.BLOCKS_LAYER;
 			chaser = Walker(5, 0, e => e.targetSeeker = true).transform;
 			turner = Walker(2, 3).transform;
 			jumper = Walker(2, 6, e => e.jumpBlocks = true).transform;
