@@ -25,7 +25,7 @@ public class CollectedItem : MonoBehaviourExtends
 	}
 	private void OnTriggerEnter(Collider collider)
 	{
-		PlayerItem playerItem = ((GameObject)collider.gameObject).GetComponent<PlayerItem>();
+		PlayerItem playerItem = collider.gameObject.GetComponent<PlayerItem>();
 		if(playerItem != null && item != null)
 		{
 			playerItem.addItem(item, itemName);

@@ -25,8 +25,8 @@ public class GUIUtil
 	
 	public static Vector3 getObjectScale(GameObject gameObjec)
 	{
-		float scaleX = (float) Screen.width / originalResolutionWidth;
-		float scaleY = (float) Screen.height / originalResolutionHeight;
+		float scaleX = Screen.width / originalResolutionWidth;
+		float scaleY = Screen.height / originalResolutionHeight;
 		
 		float xScale = 0;
 		float yScale = 0;

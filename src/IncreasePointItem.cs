@@ -19,7 +19,7 @@ public class IncreasePointItem : MonoBehaviourExtends
 	#region OnTriggerEnter
 	private void OnTriggerEnter(Collider collider)
 	{
-		PlayerItem playerItem = ((GameObject)collider.gameObject).GetComponent<PlayerItem>();
+		PlayerItem playerItem = collider.gameObject.GetComponent<PlayerItem>();
 		if(playerItem != null)
 		{
 			playerItem.addPoint();

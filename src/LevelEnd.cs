@@ -113,7 +113,7 @@ public class LevelEnd : SalvableMonoBehaviour {
 				} else if(pp.propertie == "currentTime") {
 					// Time ratio bands: up to 100% scores 100, up to 150% scores 50, and anything
 					// beyond scores 0. Example: 150 s against 120 s is 125%, which scores 50.
-					timePercent = 100f * ((float)currentTime / (float)segundosPerfeitos);
+					timePercent = 100f * (currentTime / segundosPerfeitos);
 					
 				if(timePercent <= 100f) {
 					timePercent = 100f;
@@ -124,7 +124,7 @@ public class LevelEnd : SalvableMonoBehaviour {
 					}
 				} else if(pp.propertie == "changeLightTimes") {
 					if(pp.calculateValue() != 0) {
-						lightPercent = 100f * (pp.calculateValue() / (float)totalLightPoints);
+						lightPercent = 100f * (pp.calculateValue() / totalLightPoints);
 					}
 				} else {
 					// Any property name not matched above counts as deaths, and the last such

@@ -114,7 +114,7 @@ public class LightManager : SalvableMonoBehaviour {
 	{
         _changeLightTimes = PlayerPrefs.GetInt(CHANGE_LIGHT);
         // When nothing is stored, this falls back to initialLightType.
-        LightTypes tempLightType = (LightTypes)System.Enum.ToObject(typeof(LightTypes), PlayerPrefs.GetInt(CURRENT_LIGHT, (int)initialLightType));
+        LightTypes tempLightType = (LightTypes)PlayerPrefs.GetInt(CURRENT_LIGHT, (int)initialLightType);
         // The state is reapplied only on a real change, and the final true marks the broadcast as
         // one coming from a load.
         if (tempLightType != currentLightType)

@@ -8,7 +8,7 @@ public class PointItem : MonoBehaviourExtends
 	public ParticleSystem finalParticle;
 	private void OnTriggerEnter(Collider collider)
 	{
-		PlayerItem playerItem = ((GameObject)collider.gameObject).GetComponent<PlayerItem>();
+		PlayerItem playerItem = collider.gameObject.GetComponent<PlayerItem>();
 		if(playerItem != null)
 		{
 			playerItem.addPoint();
