@@ -42,8 +42,6 @@ public class GUIUtil
 			xScale = yScale = scaleY;
 		}
 		
-		float zDiference = Mathf.Abs(Camera.main.transform.position.z - gameObjec.transform.position.z);
-		
 		return new Vector3(xScale, yScale, 1);
 	}
 	

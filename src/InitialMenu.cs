@@ -140,7 +140,7 @@ public class InitialMenu : MonoBehaviourExtends
 		{
 			stagesButton.gameObject.active = false;
 		}
-		GameObject loading = Instantiate(this.loading) as GameObject;
+		Instantiate(loading);
 		// Scene index is used directly, so currentLevel must match a build index of the scene
 		// list.
 		Application.LoadLevel(currentLevel);
@@ -197,7 +197,7 @@ public class InitialMenu : MonoBehaviourExtends
 		{
 			stagesButton.gameObject.active = false;
 		}
-		GameObject loading = Instantiate(this.loading) as GameObject;
+		Instantiate(loading);
 		Application.LoadLevel(startLevel);
 	}
 	#endregion

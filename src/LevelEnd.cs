@@ -188,7 +188,7 @@ public class LevelEnd : SalvableMonoBehaviour {
 		if(isFinalLevel) {
 			if(SaveAndLoadUtil.getGameComplet()) {
 				button.gameObject.active = false;
-				GameObject loadingInst = (GameObject)Instantiate(loading);
+				Instantiate(loading);
 				
 				SaveAndLoadUtil.setCurrentItem(string.Empty);
 				SaveAndLoadUtil.setCurrentSavePoint(0);
@@ -221,7 +221,7 @@ public class LevelEnd : SalvableMonoBehaviour {
 			}
 		} else {
 			button.gameObject.active = false;
-			GameObject loadingInst = (GameObject)Instantiate(loading);
+			Instantiate(loading);
 			
 			SaveAndLoadUtil.setCurrentItem(string.Empty);
 			SaveAndLoadUtil.setCurrentSavePoint(0);
@@ -233,7 +233,7 @@ public class LevelEnd : SalvableMonoBehaviour {
 	
 	private void showInvencibleItem(tk2dButton button) {
 		button.gameObject.active = false;
-		GameObject loadingInst = (GameObject)Instantiate(loading);
+		Instantiate(loading);
 		
 		SaveAndLoadUtil.setCurrentItem(string.Empty);
 		SaveAndLoadUtil.setCurrentSavePoint(0);
@@ -335,8 +335,7 @@ public class PointPropertie {
 	public void start(LevelEnd levelEnd) {
 		this.levelEnd = levelEnd;
 		
-		GameObject obj = icon.gameObject;
-		obj.active = text.gameObject.active = true;
+		icon.gameObject.active = text.gameObject.active = true;
 		
 		// In DARK light both text and icon turn white. Otherwise only the text is set to black and
 		// the icon keeps its colour.
@@ -360,8 +359,7 @@ public class PointPropertie {
 		text.Commit();
 		icon.updatePosition();
 		
-		obj = text.gameObject;
-		obj.GetComponent<tk2dGUIBase>().updatePosition();
+		text.gameObject.GetComponent<tk2dGUIBase>().updatePosition();
 	}
 	
 	public void stop() {

@@ -153,8 +153,7 @@ public class MoveEnemy : EnemyBase
 		if(boss) if(targetCollide || !startWhenCollide) newPos -= Vector3.right * 2;
 		transform.position = newPos;
 		
-		Vector3 newDir = new Vector3(PlayerPrefs.GetFloat(MOVE_DIRECTION+ salvableName+"X"),PlayerPrefs.GetFloat(MOVE_DIRECTION+ salvableName+"Y"),PlayerPrefs.GetFloat(MOVE_DIRECTION+ salvableName+"Z"));
-		_moveDirection = newDir;
+		_moveDirection = new Vector3(PlayerPrefs.GetFloat(MOVE_DIRECTION+ salvableName+"X"),PlayerPrefs.GetFloat(MOVE_DIRECTION+ salvableName+"Y"),PlayerPrefs.GetFloat(MOVE_DIRECTION+ salvableName+"Z"));
 	}
 	
 	public override int currentSavePoint(){
