@@ -14,7 +14,7 @@ public static class MessageDispatcher {
 	public static void AddListener<T> (string eventType, Callback<T> handler) where T : Message
 	{
 		// The indexer read below throws if eventType has no entry, so the entry must exist before
-		// line 95.
+		// it.
 		MessengerInternal.OnListenerAdding (eventType, handler);
 		eventTable[eventType] = (Callback<T>)eventTable[eventType] + handler;
 	}
