@@ -70,13 +70,13 @@ public class BigGhostEnemy : MoveEnemy {
 	protected float chooseNextPoint() {
 		float choosePoint = 0;
 		
-		Vector3 leftBottomWorld = GUIUtil.getScreenPosition(ScreenPosition.BottomCenter, transform.position.z);
+		Vector3 bottomCenterWorld = GUIUtil.getScreenPosition(ScreenPosition.BottomCenter, transform.position.z);
 		
 		do {
-			choosePoint = leftBottomWorld.y + (screenSize.y / 2) + Random.Range(-(screenSize.y / 4), (screenSize.y / 4));
+			choosePoint = bottomCenterWorld.y + (screenSize.y / 2) + Random.Range(-(screenSize.y / 4), (screenSize.y / 4));
 			
-			if(choosePoint - (renderer.bounds.size.y / 2) > leftBottomWorld.y) {
-				if(choosePoint + (renderer.bounds.size.y / 2) < leftBottomWorld.y + screenSize.y) {
+			if(choosePoint - (renderer.bounds.size.y / 2) > bottomCenterWorld.y) {
+				if(choosePoint + (renderer.bounds.size.y / 2) < bottomCenterWorld.y + screenSize.y) {
 					if(Mathf.Abs(choosePoint - transform.position.y) < 0.2f ) {
 						choosePoint = 0;
 					}

@@ -5,7 +5,7 @@ using UnityEngine;
 public class Bullet : MonoBehaviourExtends {
 	
 	protected EnemyBase shootEnemy;
-	protected Rigidbody enemyRigidbody;
+	protected Rigidbody bulletRigidbody;
 	/// <summary>
 	/// Counts non-player, non-shooter trigger entries; the first is tolerated and the second
 	/// despawns the bullet.
@@ -15,7 +15,7 @@ public class Bullet : MonoBehaviourExtends {
 	
 	protected override void Awake()
 	{
-		enemyRigidbody = this.GetComponent<Rigidbody>();
+		bulletRigidbody = this.GetComponent<Rigidbody>();
 		// Forced to a trigger so hits arrive through OnTriggerEnter instead of physical
 		// collisions.
 		this.GetComponent<SphereCollider>().isTrigger = true;
@@ -33,7 +33,7 @@ public class Bullet : MonoBehaviourExtends {
 	{
 		_isEnabled = false;
 		MessageDispatcher.RemoveListener<PauseMessage>("onPauseChanged", onPause);
-		enemyRigidbody.velocity = Vector3.zero;
+		bulletRigidbody.velocity = Vector3.zero;
 	}
 	
 	public void shoot(Vector3 targetDirection, float speed, EnemyBase shootEnemy) 
@@ -43,7 +43,7 @@ public class Bullet : MonoBehaviourExtends {
 		force.z = 0;
 		// The factor of 100 scales speed into force, e.g. direction (3,4) at speed 2 gives force
 		// (120,160).
-		enemyRigidbody.AddForce(force * 100);
+		bulletRigidbody.AddForce(force * 100);
 		
 	}
 	
@@ -86,11 +86,11 @@ public class Bullet : MonoBehaviourExtends {
 		if(pause) 
 		{
 			// Pausing applies the opposite force to cancel the motion; unpausing reapplies it.
-			enemyRigidbody.AddForce(-(force * 100));
+			bulletRigidbody.AddForce(-(force * 100));
 		} 
 		else 
 		{
-			enemyRigidbody.AddForce(force * 100);
+			bulletRigidbody.AddForce(force * 100);
 		}
 	}
 	

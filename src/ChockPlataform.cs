@@ -85,12 +85,12 @@ public class ChockPlataform : MonoBehaviourExtends {
 				
 				// Verifica se o player está em cima da mesma para matar o mesmo
 				// Para verificar se o jogador está em cima da mesma, vamos pegar o ponto abaixo do mesmo e ver se isso intercepta a plataforma
-				Bounds collider = this.collider.bounds;
+				Bounds bounds = this.collider.bounds;
 				// Point at the player's feet: center minus half the collider height. For a player
 				// at y 5 with height 2, the point is at y 4.
 				Vector3 point1 = playerDeath.gameObject.transform.position - (Vector3.up * playerDeath.collider.bounds.size.y/2);	
 				
-				if (collider.Contains(point1)) {					
+				if (bounds.Contains(point1)) {					
 					// chama a morte do player
 					if (playerDeath.killPlayer(PlayerDeath.DeathType.GROUND_DEATH, this.transform)) {
 						audioSource.Play();

@@ -22,11 +22,11 @@ public class LightChangeEffect : MonoBehaviourExtends {
 		
 	}
 	
-	public void start(EnemyManager enemy, changeEffectFinish changeEffectcFinishDelegate)
+	public void start(EnemyManager enemyManager, changeEffectFinish changeEffectcFinishDelegate)
 	{
 		particle = transform.parent.GetComponent<ParticleSystem>();
 		this.changeEffectcFinishDelegate = changeEffectcFinishDelegate;
-		enemyManager = enemy;
+		this.enemyManager = enemyManager;
 		particle.Play(true);
 		animation.Play();
 	}
